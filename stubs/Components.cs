@@ -125,6 +125,7 @@ namespace UnityEngine
 
         private void Update()
         {
+            if (!isPlaying) return;
             time += Time.deltaTime;
             particles = particles.Select(p => new Particle { position = p.position + p.velocity * Time.deltaTime, velocity = p.velocity }).ToList();
             if (time >= duration)
