@@ -90,9 +90,10 @@ namespace NordeTix
 
         public override void OnUpdate(float movementSpeed, float laneEndPositionY)
         {
-            // This runs before base.OnUpdate, so a toy that is no longer alive stops moving here.
-            if (!IsAlive)
+            // A toy that is no longer alive finishes its jump, then only rides the belt.
+            if (!IsAlive && !isAnimatingJump)
             {
+                base.OnUpdate(movementSpeed, laneEndPositionY);
                 return;
             }
 

@@ -27,6 +27,7 @@ namespace NordeTix
         public void ReturnSpawnerToPool(SpawnerProjectile spawnerProjectile)
         {
             spawnerPool.Put(spawnerProjectile);
+            this.spawnerProjectile = null;
         }
 
         public override void OnUpdate(float movementSpeed, float laneEndPositionY)
@@ -79,11 +80,11 @@ namespace NordeTix
         {
             base.OnDespawn();
             
-            // A spawner still referenced on despawn goes back to the pool; the field itself is not
-            // cleared.
+            // A spawner still in flight on despawn goes back to the pool.
             if (spawnerProjectile != null)
             {
                 spawnerPool.Put(spawnerProjectile);
+                spawnerProjectile = null;
             }
         }
     }

@@ -282,6 +282,19 @@ public class LaneTests : SceneTest
     }
 
     [Fact]
+    public void ALaneChangerKilledMidJumpLandsAndThenRidesOff()
+    {
+        LaneChangerToyController toy = Put<LaneChangerToyController>(0, Type.LaneChangerToy, 2);
+        EngineLoop.Run(1.6f);
+        toy.OnHit(toy.Hp, DamageSourceType.PaintballProjectile);
+        EngineLoop.Run(0.5f);
+        Assert.Equal(new ConveyorBeltItem[] { toy }, Lane(1));
+
+        EngineLoop.Run(6);
+        Assert.Empty(Lane(1));
+    }
+
+    [Fact]
     public void LaneChangerWithBothNeighboursTakenTriesAgainACooldownLater()
     {
         LaneChangerToyController toy = Put<LaneChangerToyController>(1, Type.LaneChangerToy, 2);
