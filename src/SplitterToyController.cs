@@ -83,8 +83,7 @@ namespace NordeTix
             // A spawner still in flight on despawn goes back to the pool.
             if (spawnerProjectile != null)
             {
-                spawnerPool.Put(spawnerProjectile);
-                spawnerProjectile = null;
+                ReturnSpawnerToPool(spawnerProjectile);
             }
         }
     }
