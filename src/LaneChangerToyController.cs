@@ -130,7 +130,7 @@ namespace NordeTix
                 // On landing, the dummy gives its slot back, and this toy joins the target lane.
                 if (!isAnimatingJump)
                 {
-                    ((DummyToyController)dummyItem).Destroy();
+                    dummyItem.Destroy();
                     dummyItem = null;
                     ConveyorBeltController.GetLevelController().AttachConveyorBeltItemToAnotherLane(this, laneSwitchTargetLaneId);
                 }
