@@ -45,13 +45,12 @@ namespace NordeTix
                         // transformed first.
                         Vector3 worldPosition = (ps[s].main.simulationSpace == ParticleSystemSimulationSpace.Local) ? ps[s].transform.TransformPoint(particles[i].position) : particles[i].position;
                     
-                        ConveyorBeltController clb = levelController.GetConveyorBeltControllerFromPositionX(worldPosition.x);
+                        ConveyorBeltController conveyorBeltController = levelController.GetConveyorBeltControllerFromPositionX(worldPosition.x);
 
                         // Particles outside every lane keep their own velocity.
-                        if (clb != null)
+                        if (conveyorBeltController != null)
                         {
-                            Vector3 velocity = new Vector3(0, -clb.MovementSpeed, 0);
-                            particles[i].velocity = velocity;    
+                            particles[i].velocity = new Vector3(0, -conveyorBeltController.MovementSpeed, 0);
                         }
                     }
                 
