@@ -93,8 +93,8 @@ namespace NordeTix
 
             for (int i = 0; i < trailParticleSystems.Length; i++)
             {
-                var ma = trailParticleSystems[i].main;
-                ma.startColor = splashColor;
+                var main = trailParticleSystems[i].main;
+                main.startColor = splashColor;
             }
         }
 
@@ -142,9 +142,9 @@ namespace NordeTix
             {
                 for (int i = 0; i < particleSystems.Length; i++)
                 {
-                    var ma = particleSystems[i].main;
+                    var main = particleSystems[i].main;
                     
-                    ma.startColor = splashColor;
+                    main.startColor = splashColor;
                 }
             }
         }
