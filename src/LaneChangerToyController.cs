@@ -117,13 +117,13 @@ namespace NordeTix
                 
                 // The Bezier control point sits jumpHeight above the midpoint of start and target
                 // Y. Example: from 2 to 1 with a height of 0.5 gives 2.
-                float baseY = (startPosition.y + dummyItem.transform.position.y) * 0.5f + jumpHeight;
+                float controlPointY = (startPosition.y + dummyItem.transform.position.y) * 0.5f + jumpHeight;
                 
                 // LerpUnclamped lets the X curve go past 0..1 for overshoot.
                 transform.position = new Vector3(Mathf.LerpUnclamped(startPosition.x, dummyItem.transform.position.x, laneSwitchMovementXac.Evaluate(fraction01)),
                                                  Interpolation.BezierQuadratic(
                                                      startPosition.y, 
-                                                     baseY, 
+                                                     controlPointY, 
                                                      dummyItem.transform.position.y, laneSwitchMovementYac.Evaluate(fraction01)),
                     startPosition.z);
 
